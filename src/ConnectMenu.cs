@@ -165,6 +165,8 @@ public class ConnectMenu : Photon.MonoBehaviour
 	
 	public GameObject FireBtn;
 	
+	public string serverURL = "http://203.0.113.10:5001";
+	
 	void Start()
 	{
 		PlayerPrefs.SetInt("isOpenPaiJiPao",1);
@@ -537,6 +539,11 @@ public class ConnectMenu : Photon.MonoBehaviour
 			
 			string loginGuiStr = String.Empty;
 			
+			if(GUI.Button(new Rect(10, Screen.height-420, 90, 60), tmpShopName))
+			{
+				isShowRechargeCenterWindows = true;
+			}
+			
 			if(PlayerPrefs.HasKey("isRegAndLogin"))
 			{
 				if(PlayerPrefs.GetInt("isRegAndLogin")==1)
@@ -555,6 +562,11 @@ public class ConnectMenu : Photon.MonoBehaviour
 						PlayerPrefs.Save();
 						
 						isLoginSuccessful = false;
+					}
+					
+					if(GUI.Button(new Rect(100, Screen.height-280, 90, 60), modifyPwdStr))
+					{
+						isShowModifyPwdWindow = true;
 					}
 				}
 			}else
@@ -664,6 +676,18 @@ public class ConnectMenu : Photon.MonoBehaviour
 				GUI.Window (0, new Rect (Screen.width/2 - 130, Screen.height/2 - 220, 340, 440), modifyPwdWindow, tmpModifyWindowName);
 			}
 			
+			return;
+		}
+		
+		if(isShowRechargeCenterWindows && !connectingToRoom)
+		{
+			GUI.Window (0, new Rect (Screen.width/2 - 180, Screen.height/2 - 200, 360, 430), ShopWindow, tmpShopName);
+			rechargeGUI();
+			
+			if(GUI.Button(new Rect(Screen.width - 130, Screen.height-70,120,60), backStr))
+			{
+				isShowRechargeCenterWindows = false;
+			}
 			return;
 		}
 		
@@ -987,7 +1011,7 @@ public class ConnectMenu : Photon.MonoBehaviour
 					return;
 				}
 				
-				WWW www = new WWW("http://203.0.113.10:5001/UserModifyPwd.aspx?account="+WWW.EscapeURL(account.Trim())+"&pwd="+WWW.EscapeURL(oldPwd.Trim())+"&newPwd="+WWW.EscapeURL(newPwd.Trim()));
+				WWW www = new WWW(serverURL+"/UserModifyPwd.aspx?account="+WWW.EscapeURL(account.Trim())+"&pwd="+WWW.EscapeURL(oldPwd.Trim())+"&newPwd="+WWW.EscapeURL(newPwd.Trim()));
 				StartCoroutine(WaitForWWWModifyPwdDownload(www));
 				
 				
@@ -1326,9 +1350,9 @@ public class ConnectMenu : Photon.MonoBehaviour
 					nickName = "Player" + rnd.Next (0, 100000);
 				}
 				
-				print("http://203.0.113.10:5001/UserReg.aspx?account="+account.Trim()+"&nickName="+nickName.Trim());
+				print(serverURL+"/UserReg.aspx?account="+account.Trim()+"&nickName="+nickName.Trim());
 				
-				WWW www = new WWW("http://203.0.113.10:5001/UserReg.aspx?account="+WWW.EscapeURL(account.Trim())+"&pwd="+WWW.EscapeURL(pwd.Trim())+"&nickName="+WWW.EscapeURL(nickName.Trim()));
+				WWW www = new WWW(serverURL+"/UserReg.aspx?account="+WWW.EscapeURL(account.Trim())+"&pwd="+WWW.EscapeURL(pwd.Trim())+"&nickName="+WWW.EscapeURL(nickName.Trim()));
 				StartCoroutine(WaitForWWWRegDownload(www));
 				
 				isStartRegRequest = true;
@@ -1369,7 +1393,7 @@ public class ConnectMenu : Photon.MonoBehaviour
 		}
 		if(GUILayout.Button(loginStr,GUILayout.Height(50)))
 		{
-			WWW www = new WWW("http://203.0.113.10:5001/UserLogin.aspx?account="+WWW.EscapeURL(account.Trim())+"&pwd="+WWW.EscapeURL(pwd.Trim()));
+			WWW www = new WWW(serverURL+"/UserLogin.aspx?account="+WWW.EscapeURL(account.Trim())+"&pwd="+WWW.EscapeURL(pwd.Trim()));
 			StartCoroutine(WaitForWWWLoginDownload(www));
 			
 			isStartLoginRequest = true;

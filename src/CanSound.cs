@@ -1,0 +1,5 @@
+using UnityEngine;
+
+public class CanSound : MonoBehaviour {
+    public static bool isCanPlaySound = true;
+}

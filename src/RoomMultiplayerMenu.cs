@@ -1,0 +1,5 @@
+using UnityEngine;
+
+public class RoomMultiplayerMenu : MonoBehaviour {
+    public bool isPaused;
+}

@@ -1,0 +1,5 @@
+using UnityEngine;
+
+public class WhoKilledWho : MonoBehaviour {
+    public static int playerMoney;
+}

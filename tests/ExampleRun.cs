@@ -1,0 +1,78 @@
+using System;
+using System.Diagnostics;
+using System.IO;
+using System.Text;
+using System.Threading.Tasks;
+using Xunit;
+
+// The web stand-in of each run binds 127.0.0.1:5001, so the runs go one at a time.
+[assembly: CollectionBehavior(DisableTestParallelization = true)]
+
+// Runs the example as a player does: a scene, then commands typed on stdin.
+class ExampleRun {
+    readonly Process process;
+    readonly StringBuilder output = new StringBuilder();
+
+    // folder: where to run, so that its stubs/www is served; serverURL: the account service.
+    public ExampleRun(string scene, string lang = "en_US.UTF-8", string folder = null, string serverURL = null) {
+        ProcessStartInfo info = new ProcessStartInfo("dotnet") {
+            RedirectStandardInput = true, RedirectStandardOutput = true,
+            StandardInputEncoding = new UTF8Encoding(false), StandardOutputEncoding = Encoding.UTF8,
+            WorkingDirectory = folder ?? AppContext.BaseDirectory
+        };
+        info.ArgumentList.Add(Path.Combine(AppContext.BaseDirectory, "Example.dll"));
+        info.ArgumentList.Add(scene);
+        info.Environment["LANG"] = lang;
+        if (serverURL != null)
+            info.Environment["SERVER_URL"] = serverURL;
+        process = Process.Start(info);
+        Task.Delay(60000).ContinueWith(t => process.Kill());
+    }
+
+    public static string Run(string scene, params string[] commands) {
+        ExampleRun run = new ExampleRun(scene);
+        run.Send(commands);
+        return run.Close();
+    }
+
+    public void Send(params string[] commands) {
+        foreach (string command in commands)
+            process.StandardInput.WriteLine(command);
+        process.StandardInput.Flush();
+    }
+
+    // Reads the output up to the first line that holds text.
+    public string ReadUntil(string text) {
+        string line;
+        while ((line = process.StandardOutput.ReadLine()) != null) {
+            output.AppendLine(line);
+            if (line.Contains(text))
+                break;
+        }
+        return output.ToString();
+    }
+
+    // Ends the input and returns all the output.
+    public string Close() {
+        process.StandardInput.Close();
+        output.Append(process.StandardOutput.ReadToEnd());
+        process.WaitForExit();
+        return output.ToString();
+    }
+
+    // A new folder holding a copy of stubs/www, for a run that changes what the web stand-in serves.
+    public static string CopyWeb() {
+        string source = Path.GetFullPath(Path.Combine(AppContext.BaseDirectory, "../../../../stubs/www"));
+        string folder = Path.Combine(Path.GetTempPath(), Path.GetRandomFileName());
+        foreach (string file in Directory.GetFiles(source, "*", SearchOption.AllDirectories)) {
+            string copy = Path.Combine(folder, "stubs/www", Path.GetRelativePath(source, file));
+            Directory.CreateDirectory(Path.GetDirectoryName(copy));
+            File.Copy(file, copy);
+        }
+        return folder;
+    }
+
+    public static int Count(string text, string part) {
+        return text.Split(part).Length - 1;
+    }
+}

@@ -1,0 +1,44 @@
+using System.IO;
+using Xunit;
+
+public class LoaderTests {
+    const string lobbyLoaded = "level loaded: Bunker (Multiplayer)";
+
+    [Fact]
+    public void DownloadsTheBundleThenLoadsTheLobby() {
+        string output = ExampleRun.Run("Loader", "wait 2.5");
+        Assert.Contains("label: 更新数据中 0 %", output);
+        Assert.Contains("2:0", output);
+        Assert.Contains(lobbyLoaded, output);
+    }
+
+    [Fact]
+    public void TakesTheNextListAndBundleWhenTheFirstFail() {
+        string folder = ExampleRun.CopyWeb();
+        File.Delete(Path.Combine(folder, "stubs/www/obbs.txt"));
+        File.Delete(Path.Combine(folder, "stubs/www/data.unity3d"));
+        ExampleRun run = new ExampleRun("Loader", folder: folder);
+        run.Send("wait 2.5");
+        string output = run.Close();
+        Assert.Contains("2:1", output);
+        Assert.Contains(lobbyLoaded, output);
+    }
+
+    [Fact]
+    public void TapStartsOverWhenAllFailed() {
+        string folder = ExampleRun.CopyWeb();
+        File.Delete(Path.Combine(folder, "stubs/www/data.unity3d"));
+        File.Delete(Path.Combine(folder, "stubs/www/mirror/data.unity3d"));
+        ExampleRun run = new ExampleRun("Loader", folder: folder);
+        run.Send("wait 2.5");
+        Assert.DoesNotContain(lobbyLoaded, run.ReadUntil("clound not download obb"));
+        File.WriteAllText(Path.Combine(folder, "stubs/www/data.unity3d"), "");
+        run.Send("wait 0.5", "tap", "wait 1");
+        Assert.Contains(lobbyLoaded, run.Close());
+    }
+
+    [Fact]
+    public void SplitStrByLineLeavesOutEmptyLines() {
+        Assert.Equal(new[] { "a", "b", "c", "d" }, Tools.splitStrByLine("a\r\nb\n\nc\rd\r\n"));
+    }
+}
