@@ -2,6 +2,7 @@ using System;
 using System.Diagnostics;
 using System.IO;
 using System.Text;
+using System.Threading;
 using System.Threading.Tasks;
 using Xunit;
 
@@ -12,6 +13,9 @@ using Xunit;
 class ExampleRun {
     readonly Process process;
     readonly StringBuilder output = new StringBuilder();
+    readonly Task reading;
+    // how far of the output ReadUntil has gone
+    int seen;
 
     // folder: where to run, so that its stubs/www is served; serverURL: the account service.
     public ExampleRun(string scene, string lang = "en_US.UTF-8", string folder = null, string serverURL = null) {
@@ -27,6 +31,12 @@ class ExampleRun {
             info.Environment["SERVER_URL"] = serverURL;
         process = Process.Start(info);
         Task.Delay(60000).ContinueWith(t => process.Kill());
+        reading = Task.Run(() => {
+            string line;
+            while ((line = process.StandardOutput.ReadLine()) != null)
+                lock (output)
+                    output.AppendLine(line);
+        });
     }
 
     public static string Run(string scene, params string[] commands) {
@@ -35,19 +45,31 @@ class ExampleRun {
         return run.Close();
     }
 
+    // "until TEXT" is no command of the example: it holds back the next ones until TEXT is printed.
     public void Send(params string[] commands) {
         foreach (string command in commands)
-            process.StandardInput.WriteLine(command);
+            if (command.StartsWith("until "))
+                ReadUntil(command.Substring(6));
+            else
+                process.StandardInput.WriteLine(command);
         process.StandardInput.Flush();
     }
 
-    // Reads the output up to the first line that holds text.
+    // Asks for a frame each tenth of a second until the output, past the text found before, holds text,
+    // then for one more, drawn after it; returns the output so far.
     public string ReadUntil(string text) {
-        string line;
-        while ((line = process.StandardOutput.ReadLine()) != null) {
-            output.AppendLine(line);
-            if (line.Contains(text))
-                break;
+        for (int tries = 0; tries < 300 && !process.HasExited; tries++) {
+            lock (output) {
+                int found = output.ToString().IndexOf(text, seen);
+                if (found >= 0) {
+                    seen = found + text.Length;
+                    process.StandardInput.WriteLine("wait 0");
+                    return output.ToString();
+                }
+            }
+            process.StandardInput.WriteLine("wait 0");
+            process.StandardInput.Flush();
+            Thread.Sleep(100);
         }
         return output.ToString();
     }
@@ -55,8 +77,8 @@ class ExampleRun {
     // Ends the input and returns all the output.
     public string Close() {
         process.StandardInput.Close();
-        output.Append(process.StandardOutput.ReadToEnd());
         process.WaitForExit();
+        reading.Wait();
         return output.ToString();
     }
 

@@ -6,7 +6,7 @@ public class LoaderTests {
 
     [Fact]
     public void DownloadsTheBundleThenLoadsTheLobby() {
-        string output = ExampleRun.Run("Loader", "wait 2.5");
+        string output = ExampleRun.Run("Loader", "until " + lobbyLoaded);
         Assert.Contains("label: 更新数据中 0 %", output);
         Assert.Contains("2:0", output);
         Assert.Contains(lobbyLoaded, output);
@@ -18,7 +18,7 @@ public class LoaderTests {
         File.Delete(Path.Combine(folder, "stubs/www/obbs.txt"));
         File.Delete(Path.Combine(folder, "stubs/www/data.unity3d"));
         ExampleRun run = new ExampleRun("Loader", folder: folder);
-        run.Send("wait 2.5");
+        run.Send("until " + lobbyLoaded);
         string output = run.Close();
         Assert.Contains("2:1", output);
         Assert.Contains(lobbyLoaded, output);
@@ -30,10 +30,9 @@ public class LoaderTests {
         File.Delete(Path.Combine(folder, "stubs/www/data.unity3d"));
         File.Delete(Path.Combine(folder, "stubs/www/mirror/data.unity3d"));
         ExampleRun run = new ExampleRun("Loader", folder: folder);
-        run.Send("wait 2.5");
         Assert.DoesNotContain(lobbyLoaded, run.ReadUntil("clound not download obb"));
         File.WriteAllText(Path.Combine(folder, "stubs/www/data.unity3d"), "");
-        run.Send("wait 0.5", "tap", "wait 1");
+        run.Send("tap", "until " + lobbyLoaded);
         Assert.Contains(lobbyLoaded, run.Close());
     }
 

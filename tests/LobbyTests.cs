@@ -7,7 +7,11 @@ public class LobbyTests {
     const string lobbyWindow = "window: Special solider arena online (3D)";
     const string forbidden = "label: you enter a forbidden word, please try again.";
     static readonly string[] quickRegister = { "click login", "click quick register" };
-    static readonly string[] register = { "click login", "type 0 alice", "type 1 secret", "type 2 Alice", "click reg", "wait 0.5" };
+    static readonly string[] register = { "click login", "type 0 alice", "type 1 secret", "type 2 Alice", "click reg" };
+    // the version checked and the lobby connected
+    const string ready = "until label: there is no room in the hall";
+    // the account service answered
+    const string answered = "until read ok";
     // An account service of the test's own, holding accounts that the game did not make.
     const string otherServer = "http://127.0.0.1:5002";
     static readonly WebServer accounts = new WebServer(otherServer + "/", Path.GetTempPath());
@@ -42,17 +46,17 @@ public class LobbyTests {
         else
             File.WriteAllText(versionFile, serverVersion);
         ExampleRun run = new ExampleRun(lobby, folder: folder);
-        run.Send("wait 0.5");
+        run.Send("until " + shown);
         string output = run.Close();
         Assert.Contains("box: test version...", output);
         Assert.Contains(shown, LastFrame(output));
-        Assert.Equal(shown == lobbyWindow ? 1 : 0, ExampleRun.Count(output, "window:"));
+        Assert.Equal(shown == lobbyWindow, output.Contains("window:"));
     }
 
     [Fact]
     public void ChineseSystemShowsChineseTexts() {
         ExampleRun run = new ExampleRun(lobby, lang: "zh_CN.UTF-8");
-        run.Send("wait 0.5");
+        run.Send("until label: 当前大厅没有房间");
         string output = run.Close();
         Assert.Contains("window: 3D王牌特种兵Online", output);
         Assert.Contains("label: 当前大厅没有房间", output);
@@ -60,7 +64,7 @@ public class LobbyTests {
 
     [Fact]
     public void ConnectsAndListsTheRooms() {
-        string output = Run("wait 0.5", "room Alpha");
+        string output = Run(ready, "room Alpha");
         Assert.Contains("Joined master server", output);
         Assert.Contains("label: there is no room in the hall", output);
         Assert.Contains("label: Alpha\nlabel: 1/20\nbutton: join", LastFrame(output));
@@ -68,7 +72,7 @@ public class LobbyTests {
 
     [Fact]
     public void CreatesARoomOnceLoggedInAndWithoutForbiddenWords() {
-        string output = Run(Then(Then(["wait 0.5", "click create a room"], quickRegister),
+        string output = Run(Then(Then([ready, "click create a room"], quickRegister),
             "type 0 a shit room", "click create a room", "type 0 abcdefghijklmnopq", "click create a room", "objects"));
         Assert.Contains("label: Not logged in, can not join or create a game, please login first", output);
         Assert.Contains(forbidden, output);
@@ -83,7 +87,7 @@ public class LobbyTests {
 
     [Fact]
     public void CreatingARoomUnderATakenNameFails() {
-        string output = Run(Then(Then(["wait 0.5", "room Taken"], quickRegister), "type 0 Taken", "click create a room"));
+        string output = Run(Then(Then([ready, "room Taken"], quickRegister), "type 0 Taken", "click create a room"));
         Assert.Contains("Failed on creating room", output);
         Assert.DoesNotContain("Joined room", output);
         Assert.Contains("button: create a room", LastFrame(output));
@@ -91,7 +95,7 @@ public class LobbyTests {
 
     [Fact]
     public void JoinsAListedRoomOnceLoggedIn() {
-        string output = Run(Then(Then(["wait 0.5", "room Alpha", "click join"], quickRegister), "click join", "objects"));
+        string output = Run(Then(Then([ready, "room Alpha", "click join"], quickRegister), "click join", "objects"));
         Assert.Equal(1, ExampleRun.Count(output, "Joined room"));
         Assert.Contains("RoomMultiplayerMenu isPaused=True", output);
     }
@@ -99,7 +103,7 @@ public class LobbyTests {
     [Fact]
     public void JoiningWithAForbiddenPlayerNameIsRefused() {
         ExampleRun run = new ExampleRun(lobby, serverURL: otherServer);
-        run.Send("wait 0.5", "room Alpha", "click login", "type 0 bad", "type 1 pw", "click login", "wait 0.5", "click Sure", "click join");
+        run.Send(ready, "room Alpha", "click login", "type 0 bad", "type 1 pw", "click login", answered, "click Sure", "click join");
         string output = run.Close();
         Assert.Contains("label: nick name:theadmin", output);
         Assert.Contains(forbidden, LastFrame(output));
@@ -108,7 +112,7 @@ public class LobbyTests {
 
     [Fact]
     public void RegisterLogsIn() {
-        string output = Run(Then(Then(["wait 0.5"], register), "click Sure"));
+        string output = Run(Then(Then([ready], register), answered, "click Sure"));
         Assert.Contains("label: register success", output);
         Assert.Contains("label: login ok", LastFrame(output));
         Assert.Contains("label: nick name:Alice", LastFrame(output));
@@ -116,9 +120,9 @@ public class LobbyTests {
 
     [Fact]
     public void RegisterRefusesForbiddenAndTakenNicknamesAndFillsEmptyFields() {
-        string output = Run(Then(["wait 0.5"], "click login", "type 2 admin", "click reg",
-            "type 0 ", "type 1 ", "type 2 Al ice", "click reg", "wait 0.5", "click Sure",
-            "click logout", "click login", "type 0 other", "click reg", "wait 0.5"));
+        string output = Run(Then([ready], "click login", "type 2 admin", "click reg",
+            "type 0 ", "type 1 ", "type 2 Al ice", "click reg", answered, "click Sure",
+            "click logout", "click login", "type 0 other", "click reg", answered));
         Assert.Contains(forbidden, output);
         Assert.Equal(2, ExampleRun.Count(output, "UserReg.aspx"));
         Assert.Matches(@"UserReg\.aspx\?account=user\d+&nickName=Alice\n", output);
@@ -129,7 +133,7 @@ public class LobbyTests {
     [Fact]
     public void AccountServiceOutOfReachIsAWebError() {
         ExampleRun run = new ExampleRun(lobby, serverURL: "http://127.0.0.1:1");
-        run.Send(Then(Then(["wait 0.5"], register), "click Sure", "click login", "click login", "wait 0.5"));
+        run.Send(Then(Then([ready], register), "until err =", "click Sure", "click login", "click login", "until err ="));
         string output = run.Close();
         Assert.Contains("label: register failed, try to use quick register", output);
         Assert.Contains("label: Login failed, please try again.", LastFrame(output));
@@ -137,7 +141,7 @@ public class LobbyTests {
 
     [Fact]
     public void QuickRegisterLogsInWithoutTheServer() {
-        string output = Run(Then(["wait 0.5"], quickRegister));
+        string output = Run(Then([ready], quickRegister));
         Assert.Contains("label: login ok", LastFrame(output));
         Assert.DoesNotContain(".aspx", output);
     }
@@ -145,8 +149,8 @@ public class LobbyTests {
     [Fact]
     public void LoginTakesTheServersNickname() {
         ExampleRun run = new ExampleRun(lobby, serverURL: otherServer);
-        run.Send("wait 0.5", "click login", "type 0 bob", "type 1 wrong", "click login", "wait 0.5", "click Sure",
-            "click login", "type 1 pw", "click login", "wait 0.5", "click Sure");
+        run.Send(ready, "click login", "type 0 bob", "type 1 wrong", "click login", answered, "click Sure",
+            "click login", "type 1 pw", "click login", answered, "click Sure");
         string output = run.Close();
         Assert.Contains("label: Login failed, account or password can be\nlabel: error or poor network connection.", output);
         Assert.Contains("label: Login successfully, Wish you have a happy time.", output);
@@ -155,17 +159,17 @@ public class LobbyTests {
 
     [Fact]
     public void LogoutShowsTheLoginButtonAgain() {
-        string output = Run(Then(Then(["wait 0.5"], quickRegister), "click logout"));
+        string output = Run(Then(Then([ready], quickRegister), "click logout"));
         Assert.Contains("button: login", LastFrame(output));
         Assert.DoesNotContain("button: logout", LastFrame(output));
     }
 
     [Fact]
     public void ModifyPasswordNeedsTwoEqualNewPasswords() {
-        string output = Run(Then(Then(["wait 0.5"], register), "click Sure", "click modify password",
-            "type 1 secret", "type 2 newpw", "type 3 other", "click 确认", "type 3 newpw", "click 确认", "wait 0.5", "click OK",
-            "click logout", "click login", "type 1 secret", "click login", "wait 0.5", "click Sure",
-            "click login", "type 1 newpw", "click login", "wait 0.5"));
+        string output = Run(Then(Then([ready], register), answered, "click Sure", "click modify password",
+            "type 1 secret", "type 2 newpw", "type 3 other", "click 确认", "type 3 newpw", "click 确认", answered, "click OK",
+            "click logout", "click login", "type 1 secret", "click login", answered, "click Sure",
+            "click login", "type 1 newpw", "click login", answered));
         Assert.Contains("window: 修改密码", output);
         Assert.Contains("label: 两次输入的密码不一样或输入密码为空。", output);
         Assert.Equal(1, ExampleRun.Count(output, "read ok = modify"));
@@ -176,7 +180,7 @@ public class LobbyTests {
 
     [Fact]
     public void QuickRegisteredPlayersCantModifyPassword() {
-        string output = Run(Then(Then(["wait 0.5"], quickRegister), "click modify password",
+        string output = Run(Then(Then([ready], quickRegister), "click modify password",
             "type 1 a", "type 2 b", "type 3 b", "click 确认"));
         Assert.Contains("label: 快速注册用户无法修改密码，请正式注册。", LastFrame(output));
         Assert.DoesNotContain(".aspx", output);
@@ -184,7 +188,7 @@ public class LobbyTests {
 
     [Fact]
     public void CoinShopAsksBillingAndShowsTheUnpaidAnswer() {
-        string output = Run("wait 0.5", "click Coin Shop", "click 1元 金币1000", "click 3元 金币3000", "click 返回",
+        string output = Run(ready, "click Coin Shop", "click 1元 金币1000", "click 3元 金币3000", "click 返回",
             "click 3元 金币3000", "click 返回", "click Back");
         Assert.Contains("window: Coin Shop\nbutton: 1元 金币1000\nbutton: 3元 金币3000\nbutton: 5元 金币6000\n" +
             "button: 10元 金币12000\nbutton: 15元 金币20000\nbutton: 18元 金币25000", output);
@@ -195,7 +199,7 @@ public class LobbyTests {
 
     [Fact]
     public void HelpAboutSettingsAndExit() {
-        string output = Run("wait 0.5", "click help", "click Back", "click about", "click Back",
+        string output = Run(ready, "click help", "click Back", "click about", "click Back",
             "click setting", "click close sound", "click setting", "click exit", "click Back", "click exit", "click Sure");
         Assert.Contains("box: Game help This game uses a unique design", output);
         Assert.Contains("box: Name：Special solider arena online (3D) Type: FPS", output);
@@ -206,7 +210,7 @@ public class LobbyTests {
 
     [Fact]
     public void AdBannerIsSetUpOnceAndShown() {
-        string output = Run("wait 0.5", "load " + lobby, "wait 0.5");
+        string output = Run(ready, "load " + lobby, "wait 0.5");
         Assert.Equal(1, ExampleRun.Count(output, "ad banner set up"));
         Assert.Equal(4, ExampleRun.Count(output, "ad banner shown"));
     }
