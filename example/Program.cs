@@ -78,7 +78,7 @@ class Program {
         menu.guiSKin = new GUISkin { customStyles = new[] { new GUIStyle(), new GUIStyle() } };
         menu.blackScreen = new Texture2D(1, 1);
         menu.FireBtn = fireBtn;
-        menu.serverURL = Environment.GetEnvironmentVariable("SERVER_URL") ?? "http://127.0.0.1:5001";
+        menu.serverURL = Environment.GetEnvironmentVariable("SERVER_URL") ?? webURL.TrimEnd('/');
     }
 
     static void Samples() {

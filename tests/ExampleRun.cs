@@ -59,19 +59,18 @@ class ExampleRun {
     // then for one more, drawn after it; returns the output so far.
     public string ReadUntil(string text) {
         for (int tries = 0; tries < 300 && !process.HasExited; tries++) {
-            lock (output) {
-                int found = output.ToString().IndexOf(text, seen);
-                if (found >= 0) {
-                    seen = found + text.Length;
-                    process.StandardInput.WriteLine("wait 0");
-                    return output.ToString();
-                }
-            }
+            int found;
+            lock (output)
+                found = output.ToString().IndexOf(text, seen);
             process.StandardInput.WriteLine("wait 0");
-            process.StandardInput.Flush();
+            if (found >= 0) {
+                seen = found + text.Length;
+                break;
+            }
             Thread.Sleep(100);
         }
-        return output.ToString();
+        lock (output)
+            return output.ToString();
     }
 
     // Ends the input and returns all the output.
@@ -82,12 +81,15 @@ class ExampleRun {
         return output.ToString();
     }
 
-    // A new folder holding a copy of stubs/www, for a run that changes what the web stand-in serves.
-    public static string CopyWeb() {
+    // A new folder holding a copy of stubs/www without the files leftOut, for a run that changes what the web stand-in serves.
+    public static string CopyWeb(params string[] leftOut) {
         string source = Path.GetFullPath(Path.Combine(AppContext.BaseDirectory, "../../../../stubs/www"));
         string folder = Path.Combine(Path.GetTempPath(), Path.GetRandomFileName());
         foreach (string file in Directory.GetFiles(source, "*", SearchOption.AllDirectories)) {
-            string copy = Path.Combine(folder, "stubs/www", Path.GetRelativePath(source, file));
+            string relative = Path.GetRelativePath(source, file);
+            if (Array.IndexOf(leftOut, relative) >= 0)
+                continue;
+            string copy = Path.Combine(folder, "stubs/www", relative);
             Directory.CreateDirectory(Path.GetDirectoryName(copy));
             File.Copy(file, copy);
         }

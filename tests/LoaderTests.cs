@@ -14,10 +14,7 @@ public class LoaderTests {
 
     [Fact]
     public void TakesTheNextListAndBundleWhenTheFirstFail() {
-        string folder = ExampleRun.CopyWeb();
-        File.Delete(Path.Combine(folder, "stubs/www/obbs.txt"));
-        File.Delete(Path.Combine(folder, "stubs/www/data.unity3d"));
-        ExampleRun run = new ExampleRun("Loader", folder: folder);
+        ExampleRun run = new ExampleRun("Loader", folder: ExampleRun.CopyWeb("obbs.txt", "data.unity3d"));
         run.Send("until " + lobbyLoaded);
         string output = run.Close();
         Assert.Contains("2:1", output);
@@ -26,9 +23,7 @@ public class LoaderTests {
 
     [Fact]
     public void TapStartsOverWhenAllFailed() {
-        string folder = ExampleRun.CopyWeb();
-        File.Delete(Path.Combine(folder, "stubs/www/data.unity3d"));
-        File.Delete(Path.Combine(folder, "stubs/www/mirror/data.unity3d"));
+        string folder = ExampleRun.CopyWeb("data.unity3d", "mirror/data.unity3d");
         ExampleRun run = new ExampleRun("Loader", folder: folder);
         Assert.DoesNotContain(lobbyLoaded, run.ReadUntil("clound not download obb"));
         File.WriteAllText(Path.Combine(folder, "stubs/www/data.unity3d"), "");

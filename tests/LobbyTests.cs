@@ -39,12 +39,9 @@ public class LobbyTests {
     [InlineData("2.10", "box: your version is too low, please update...")]
     [InlineData(null, "box: version detect send error")]
     public void VersionGateWaitsForTheServersVersion(string serverVersion, string shown) {
-        string folder = ExampleRun.CopyWeb();
-        string versionFile = Path.Combine(folder, "stubs/www/version.txt");
-        if (serverVersion == null)
-            File.Delete(versionFile);
-        else
-            File.WriteAllText(versionFile, serverVersion);
+        string folder = ExampleRun.CopyWeb("version.txt");
+        if (serverVersion != null)
+            File.WriteAllText(Path.Combine(folder, "stubs/www/version.txt"), serverVersion);
         ExampleRun run = new ExampleRun(lobby, folder: folder);
         run.Send("until " + shown);
         string output = run.Close();
