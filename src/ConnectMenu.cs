@@ -1371,6 +1371,7 @@ public class ConnectMenu : Photon.MonoBehaviour
 			if(PlayerPrefs.HasKey("nickName"))
 			{
 				playerName = PlayerPrefs.GetString("nickName");
+				nickName = playerName;
 			}else
 			{
 				playerName = "player " + UnityEngine.Random.Range(111,999);
@@ -1434,6 +1435,8 @@ public class ConnectMenu : Photon.MonoBehaviour
 				{
 					if(!isLoginSuccessful)
 					{
+						GUILayout.EndHorizontal();
+						GUILayout.EndScrollView();
 						return;
 					}
 					
@@ -1485,6 +1488,7 @@ public class ConnectMenu : Photon.MonoBehaviour
 		{
 			if(!isLoginSuccessful)
 			{
+				GUILayout.EndHorizontal();
 				return;
 			}
 			

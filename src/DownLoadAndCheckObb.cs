@@ -95,6 +95,7 @@ public class DownLoadAndCheckObb : MonoBehaviour {
             errStr = obbWWW.error;
             if (nowDownloadUrlIndex < obbDownloadURLs.Length - 1) {
                 nowDownloadUrlIndex++;
+                errStr = string.Empty;
                 StartCoroutine(downloadObbFile());
                 yield break;
             }
@@ -128,6 +129,7 @@ public class DownLoadAndCheckObb : MonoBehaviour {
             errStr = checkURLSWWW.error;
             if (checkURLSIndex < checkURLS.Length - 1) {
                 checkURLSIndex++;
+                errStr = string.Empty;
                 StartCoroutine(checkURLProcess());
                 yield break;
             }

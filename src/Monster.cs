@@ -12,6 +12,12 @@ public class Monster : MonoBehaviour
 		EasyTouch.On_TouchStart += On_TouchStart;
 	}
 	
+	// Unregister the events
+	private void OnDisable()
+	{
+		EasyTouch.On_TouchStart -= On_TouchStart;
+	}
+	
 	// Call when a finger touch the screen
 	private void On_TouchStart(Gesture gesture)
 	{

@@ -39,4 +39,10 @@ public class SamplesTests {
         Assert.DoesNotContain("Enemy active", lists[2]);
         Assert.Matches(@"Enemy\(Clone\) active \(-?[\d.]+, 3\.84, -9\.40\)", lists[2]);
     }
+
+    [Fact]
+    public void AfterTheSceneIsLoadedAgainATouchReplacesTheEnemyOnce() {
+        string output = ExampleRun.Run("Samples", "load Samples", "touch Enemy", "objects");
+        Assert.Equal(1, ExampleRun.Count(output, "Enemy(Clone) active"));
+    }
 }
