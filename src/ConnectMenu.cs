@@ -473,7 +473,7 @@ public class ConnectMenu : Photon.MonoBehaviour
 				}
 			}
 			
-			if(GUI.Button(new Rect((int)(Screen.width/2 - 35),(int)(Screen.height*0.75f),70,50), "OK"))
+			if(GUI.Button(new Rect(Screen.width/2 - 35,(int)(Screen.height*0.75f),70,50), "OK"))
 			{
 				isStartModifyRequest = false;
 				isResponseModify = false;
@@ -495,7 +495,7 @@ public class ConnectMenu : Photon.MonoBehaviour
 		if(isShowAboutWindow)
 		{
 			GUI.Box(new Rect(Screen.width/2-125, Screen.height/2, 250, 30), aboutStr,guiSKin.customStyles[1]);
-			if(!connectingToRoom && GUI.Button(new Rect((int)(Screen.width/2 - 35),(int)(Screen.height*0.75f),70,50), backStr))
+			if(!connectingToRoom && GUI.Button(new Rect(Screen.width/2 - 35,(int)(Screen.height*0.75f),70,50), backStr))
 			{
 				isShowAboutWindow = false;
 			}
@@ -505,7 +505,7 @@ public class ConnectMenu : Photon.MonoBehaviour
 		if(isShowHelpWindow)
 		{
 			GUI.Box(new Rect(Screen.width/2-125, Screen.height/2, 250, 30), helpStr,guiSKin.customStyles[1]);
-			if(!connectingToRoom && GUI.Button(new Rect((int)(Screen.width/2 - 35),(int)(Screen.height*0.75f),70,50), backStr))
+			if(!connectingToRoom && GUI.Button(new Rect(Screen.width/2 - 35,(int)(Screen.height*0.75f),70,50), backStr))
 			{
 				isShowHelpWindow = false;
 			}
@@ -517,7 +517,7 @@ public class ConnectMenu : Photon.MonoBehaviour
 			GUI.Box(new Rect(Screen.width/2-125, Screen.height/2, 250, 30), exitStr,guiSKin.customStyles[1]);
 			if(!connectingToRoom)
 			{
-				if(GUI.Button(new Rect((int)(Screen.width/2 - 35-70),(int)(Screen.height*0.75f),70,50), sureStr))
+				if(GUI.Button(new Rect(Screen.width/2 - 35-70,(int)(Screen.height*0.75f),70,50), sureStr))
 				{
 					isShowExitGameWindows = false;
 					
@@ -525,7 +525,7 @@ public class ConnectMenu : Photon.MonoBehaviour
 					Application.Quit();
 				}
 				
-				if(GUI.Button(new Rect((int)(Screen.width/2 + 35),(int)(Screen.height*0.75f),70,50), backStr))
+				if(GUI.Button(new Rect(Screen.width/2 + 35,(int)(Screen.height*0.75f),70,50), backStr))
 				{
 					isShowExitGameWindows = false;
 				}
@@ -608,7 +608,7 @@ public class ConnectMenu : Photon.MonoBehaviour
 					}
 				}
 				
-				if(GUI.Button(new Rect((int)(Screen.width/2 - 35),(int)(Screen.height*0.75f),70,50), sureStr))
+				if(GUI.Button(new Rect(Screen.width/2 - 35,(int)(Screen.height*0.75f),70,50), sureStr))
 				{
 					isStartRegRequest = false;
 					isResponseReg = false;
@@ -646,7 +646,7 @@ public class ConnectMenu : Photon.MonoBehaviour
 				
 				
 				
-				if(GUI.Button(new Rect((int)(Screen.width/2 - 35),(int)(Screen.height*0.75f),70,50), sureStr))
+				if(GUI.Button(new Rect(Screen.width/2 - 35,(int)(Screen.height*0.75f),70,50), sureStr))
 				{
 					isStartLoginRequest = false;
 					isResponseLogin = false;
@@ -754,28 +754,28 @@ public class ConnectMenu : Photon.MonoBehaviour
 		{
 			if(Screen.height <= 320)
 			{
-				GUI.Box(new Rect((int)(Screen.width*1/5),(int)(Screen.height*1/5),(int)(Screen.width*0.6f),(int)(Screen.height*0.75f)), "");
+				GUI.Box(new Rect(Screen.width*1/5,Screen.height*1/5,(int)(Screen.width*0.6f),(int)(Screen.height*0.75f)), "");
 			}else
 			{
-				GUI.Box(new Rect((int)(Screen.width*1/5),(int)(Screen.height*1/5),(int)(Screen.width*0.6f),(int)(Screen.height*0.7f)), "");
+				GUI.Box(new Rect(Screen.width*1/5,Screen.height*1/5,(int)(Screen.width*0.6f),(int)(Screen.height*0.7f)), "");
 			}
 			
 			if(isBuyCoinSuccess)
 			{
 				if(Screen.height <= 320)
 				{
-					GUI.Box(new Rect((int)(Screen.width*1/5),(int)(Screen.height*1/5),(int)(Screen.width*0.6f),(int)(Screen.height*0.75f)), "");
+					GUI.Box(new Rect(Screen.width*1/5,Screen.height*1/5,(int)(Screen.width*0.6f),(int)(Screen.height*0.75f)), "");
 				}else
 				{
-					GUI.Box(new Rect((int)(Screen.width*1/5),(int)(Screen.height*1/5),(int)(Screen.width*0.6f),(int)(Screen.height*0.7f)), "");
+					GUI.Box(new Rect(Screen.width*1/5,Screen.height*1/5,(int)(Screen.width*0.6f),(int)(Screen.height*0.7f)), "");
 				}
 				
-				GUI.Label(new Rect(Screen.width/2-100,(int)(Screen.height*1/5)+60-20,200,50),"您已成功购买");
-				GUI.Label(new Rect(Screen.width/2-100,(int)(Screen.height*1/5)+90-20,200,50),"道具名：金币"+nowBuyCoinNum);
-				GUI.Label(new Rect(Screen.width/2-100,(int)(Screen.height*1/5)+120-20,200,50),"道具数量：1");
+				GUI.Label(new Rect(Screen.width/2-100,Screen.height*1/5+60-20,200,50),"您已成功购买");
+				GUI.Label(new Rect(Screen.width/2-100,Screen.height*1/5+90-20,200,50),"道具名：金币"+nowBuyCoinNum);
+				GUI.Label(new Rect(Screen.width/2-100,Screen.height*1/5+120-20,200,50),"道具数量：1");
 				
 				
-				if(GUI.Button(new Rect(Screen.width/2 +65,(int)(Screen.height*1/5)+270,70,50), "返回"))
+				if(GUI.Button(new Rect(Screen.width/2 +65,Screen.height*1/5+270,70,50), "返回"))
 				{
 					isNowGetResponse = false;
 					isBuyCoinSuccess = false;
@@ -786,16 +786,16 @@ public class ConnectMenu : Photon.MonoBehaviour
 			{
 				if(Screen.height <= 320)
 				{
-					GUI.Box(new Rect((int)(Screen.width*1/5),(int)(Screen.height*1/5),(int)(Screen.width*0.6f),(int)(Screen.height*0.75f)), "");
+					GUI.Box(new Rect(Screen.width*1/5,Screen.height*1/5,(int)(Screen.width*0.6f),(int)(Screen.height*0.75f)), "");
 				}else
 				{
-					GUI.Box(new Rect((int)(Screen.width*1/5),(int)(Screen.height*1/5),(int)(Screen.width*0.6f),(int)(Screen.height*0.7f)), "");
+					GUI.Box(new Rect(Screen.width*1/5,Screen.height*1/5,(int)(Screen.width*0.6f),(int)(Screen.height*0.7f)), "");
 				}
 				
-				GUI.Label(new Rect(Screen.width/2-100,(int)(Screen.height*1/5)+60-20,250,50),"对不起，购买失败。");
-				GUI.Label(new Rect(Screen.width/2-100,(int)(Screen.height*1/5)+90-20,250,50),"请尝试重新购买或联系客服。");
+				GUI.Label(new Rect(Screen.width/2-100,Screen.height*1/5+60-20,250,50),"对不起，购买失败。");
+				GUI.Label(new Rect(Screen.width/2-100,Screen.height*1/5+90-20,250,50),"请尝试重新购买或联系客服。");
 				
-				if(GUI.Button(new Rect(Screen.width/2 + 65,(int)(Screen.height*1/5)+270,70,50), "返回"))
+				if(GUI.Button(new Rect(Screen.width/2 + 65,Screen.height*1/5+270,70,50), "返回"))
 				{
 					isNowGetResponse = false;
 					isBuyCoinSuccess = false;
