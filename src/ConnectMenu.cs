@@ -813,7 +813,7 @@ public class ConnectMenu : Photon.MonoBehaviour
 		yield return www;
 		if (www.error != null)
 		{
-			print("err = "+www.error.ToString());
+			print("err = "+www.error);
 		}
 		else
 		{
@@ -862,7 +862,7 @@ public class ConnectMenu : Photon.MonoBehaviour
 		yield return www;
 		if (www.error != null)
 		{
-			print("err = "+www.error.ToString());
+			print("err = "+www.error);
 			isRegSuccessful = false;
 			isResponseReg = true;
 			isRegWebErr = true;
@@ -904,7 +904,7 @@ public class ConnectMenu : Photon.MonoBehaviour
 		yield return www;
 		if (www.error != null)
 		{
-			print("err = "+www.error.ToString());
+			print("err = "+www.error);
 			isLoginSuccessful = false;
 			isResponseLogin = true;
 			isLoginWebErr = true;
@@ -944,7 +944,7 @@ public class ConnectMenu : Photon.MonoBehaviour
 		yield return www;
 		if (www.error != null)
 		{
-			print("err = "+www.error.ToString());
+			print("err = "+www.error);
 			isModifySuccessful = false;
 			isResponseModify = true;
 			isModifyWebErr = true;
