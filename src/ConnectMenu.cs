@@ -1082,11 +1082,7 @@ public class ConnectMenu : Photon.MonoBehaviour
 				isBuyCoinSuccess = false;
 				
 				
-				string tmpStr = rnd.Next (10, 100).ToString();
-				
-				tmpStr += System.DateTime.Now.ToString("yyyyMMddHHmmss");
-				
-				nowBuyCPPar = tmpStr;
+				nowBuyCPPar = rnd.Next (10, 100).ToString() + System.DateTime.Now.ToString("yyyyMMddHHmmss");
 				
 				
 				if(iapTools == null)
@@ -1108,11 +1104,7 @@ public class ConnectMenu : Photon.MonoBehaviour
 				nowBuyCoinIndex = 1;
 				nowBuyCoinNum = 3000;
 				
-				string tmpStr = rnd.Next (10, 100).ToString();
-				
-				tmpStr += System.DateTime.Now.ToString("yyyyMMddHHmmss");
-				
-				nowBuyCPPar = tmpStr;
+				nowBuyCPPar = rnd.Next (10, 100).ToString() + System.DateTime.Now.ToString("yyyyMMddHHmmss");
 				
 				isNowGetResponse = false;
 				isBuyCoinSuccess = false;
@@ -1139,11 +1131,7 @@ public class ConnectMenu : Photon.MonoBehaviour
 				nowBuyCoinNum = 6000;
 				
 				
-				string tmpStr = rnd.Next (10, 100).ToString();
-				
-				tmpStr += System.DateTime.Now.ToString("yyyyMMddHHmmss");
-				
-				nowBuyCPPar = tmpStr;
+				nowBuyCPPar = rnd.Next (10, 100).ToString() + System.DateTime.Now.ToString("yyyyMMddHHmmss");
 				
 				isNowGetResponse = false;
 				isBuyCoinSuccess = false;
@@ -1176,11 +1164,7 @@ public class ConnectMenu : Photon.MonoBehaviour
 				
 				nowBuyCoinNum = 12000;
 				
-				string tmpStr = rnd.Next (10, 100).ToString();
-				
-				tmpStr += System.DateTime.Now.ToString("yyyyMMddHHmmss");
-				
-				nowBuyCPPar = tmpStr;
+				nowBuyCPPar = rnd.Next (10, 100).ToString() + System.DateTime.Now.ToString("yyyyMMddHHmmss");
 				
 				isNowGetResponse = false;
 				isBuyCoinSuccess = false;
@@ -1212,11 +1196,7 @@ public class ConnectMenu : Photon.MonoBehaviour
 				nowBuyCoinNum = 20000;
 				
 				
-				string tmpStr = rnd.Next (10, 100).ToString();
-				
-				tmpStr += System.DateTime.Now.ToString("yyyyMMddHHmmss");
-				
-				nowBuyCPPar = tmpStr;
+				nowBuyCPPar = rnd.Next (10, 100).ToString() + System.DateTime.Now.ToString("yyyyMMddHHmmss");
 				
 				isNowGetResponse = false;
 				isBuyCoinSuccess = false;
@@ -1248,11 +1228,7 @@ public class ConnectMenu : Photon.MonoBehaviour
 				nowBuyCoinNum = 25000;
 				
 				
-				string tmpStr = rnd.Next (10, 100).ToString();
-				
-				tmpStr += System.DateTime.Now.ToString("yyyyMMddHHmmss");
-				
-				nowBuyCPPar = tmpStr;
+				nowBuyCPPar = rnd.Next (10, 100).ToString() + System.DateTime.Now.ToString("yyyyMMddHHmmss");
 				
 				isNowGetResponse = false;
 				isBuyCoinSuccess = false;
